@@ -1,0 +1,7 @@
+/// <summary>
+/// A pending load that can be cancelled.
+/// </summary>
+public interface ILoadingStream
+{
+    void Abort();
+}

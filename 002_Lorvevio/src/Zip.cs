@@ -1,0 +1,11 @@
+using ICSharpCode.SharpZipLib.Zip;
+using UnityEngine;
+
+public class Zip
+{
+    public static ZipRequest DcompressFileAsync(string inFile, string outFile, System.Action<object> cb, System.Action<object> errorcb)
+    {
+        ZipRequest req = new ZipRequest(inFile, outFile, cb, errorcb);
+        return req;
+    }
+}
