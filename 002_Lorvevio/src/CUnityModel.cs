@@ -1,4 +1,4 @@
-using HiAR;
+using VideoPlayerBehaviour = branerix.VideoPlayer;
 using LuaInterface;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using gpm.native;
 
 public class DownloadManager
 {

@@ -1,6 +1,5 @@
 using System.IO;
 using UnityEngine;
-using gpm.native;
 
 //组件下载
 public class KeyDownlaoder : ILoadingStream

@@ -16,7 +16,7 @@ public class SourceManager
     public static string bundlepath = Util.DataPath + "/Package/";
     public static string cloudpath = Util.DataPath + "/CloudPackage/";
     public static string texpath = Util.DataPath + "/HiARImage/";
-    static private string apiurl = "https://api.arcase.example/";
+    public static string apiurl = "https://api.arcase.example/";
 
     public static object handle = new object();
     public SourceManager()
@@ -169,7 +169,7 @@ public class SourceManager
             LuaTable resou = item.Value as LuaTable;
             if (SourceManager.CheckSource("Database", resou["targetId"] as string))
             {
-                DynamicReco.instance.AddDynamicTarget(
+                TartgetDynamic.instance.AddDynamicTarget(
                     SourceManager.dbpath,
                     resou["targetId"] as string,
                    Convert.ToInt32(resou["width"]),
@@ -199,7 +199,7 @@ public class SourceManager
                     LuaTable resou = item.Value as LuaTable;
                     if (SourceManager.CheckSource("Database", resou["targetId"] as string))
                     {
-                        DynamicReco.instance.AddDynamicTarget(
+                        TartgetDynamic.instance.AddDynamicTarget(
                             SourceManager.dbpath,
                             resou["targetId"] as string,
                            Convert.ToInt32(resou["width"]),

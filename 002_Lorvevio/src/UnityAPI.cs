@@ -1,5 +1,4 @@
 using UnityEngine;
-using gpm.native;
 using LitJson;
 using LuaFramework;
 using System;

@@ -4,7 +4,6 @@ using System.Collections;
 using System.IO;
 using System.Threading;
 using UnityEngine;
-using gpm.native;
 
 public class ZipRequest : ILoadingStream
 {

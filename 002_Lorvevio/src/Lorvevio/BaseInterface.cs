@@ -1,4 +1,3 @@
-using HiAR;
 using LuaFramework;
 using LuaInterface;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System.IO;
-using HiAR;
 using LitJson;
 using LuaInterface;
 using UnityEngine;
@@ -42,7 +41,7 @@ namespace Lorvevio{
                     if (!string.IsNullOrEmpty(ret))
                     {
                         JsonData json = JsonMapper.ToObject(ret);
-                        DynamicReco.instance.AddImageTarget(
+                        TartgetDynamic.instance.AddImageTarget(
                             SourceManager.dbpath,
                             (string)data["Args"],
                             (int)json["width"],
@@ -59,7 +58,7 @@ namespace Lorvevio{
         public override void Setup(bool set) {
             if (set)
             {
-                (HiAR.HiAREngine.instance as HiAREngineBehaviour).isCloud = this.isCloud;
+                (HiAREngine.instance as HiAREngineBehaviour).isCloud = this.isCloud;
                 LitJson.JsonData data = new LitJson.JsonData();
                 data["ApiID"] = "101000";
                 data["ApiDes"] = "显示提示语,ShowNotice";

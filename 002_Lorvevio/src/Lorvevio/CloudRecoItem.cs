@@ -102,8 +102,7 @@ namespace Lorvevio
             // When the network is unavailable the request is skipped and the local query runs at
             // once.
             if (NetCore.Require())
-                thread = DownloadManager.Require(SourceManager.Url("ARCase", KeyId), hideError: true,
-                    order: this, action: cb, loaderr: errorcb);
+                thread = DownloadManager.Require(SourceManager.Url("ARCase", KeyId), false, null, false, this, cb, errorcb);
             else
                 errorcb(100500);
         }
@@ -132,9 +131,7 @@ namespace Lorvevio
                 }
             };
             if (NetCore.Require())
-                thread = DownloadManager.Require(SourceManager.Url("Detail", id.ToString()), hideError: true, action: action,
-                    order: this,
-                    loaderr: errorcb);
+                thread = DownloadManager.Require(SourceManager.Url("Detail", id.ToString()), false, null, false, this, action, errorcb);
             else
                 errorcb(100500);
         }

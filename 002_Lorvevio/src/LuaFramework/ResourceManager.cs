@@ -43,6 +43,7 @@ namespace LuaFramework
             LuaFunction func = LuaManager.GetFunction("Main");
             func.Call();
             func.Dispose();
+            new RecoController();
         }
 
         /// <summary>
