@@ -3,6 +3,7 @@ using System.IO;
 using UnityEngine;
 using Ripple.Operation;
 using System.Collections;
+using Queue = Ripple.Operation.Queue;
 
 namespace branerix
 {

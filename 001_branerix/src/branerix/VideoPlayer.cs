@@ -399,7 +399,7 @@ namespace branerix
                 }
                 else
                 {
-                    m_videoPath = Path.Combine(ZalraVikFileUtil.getStreamingAssetsPath() + "/Video", urlMd5 + ".mp4");
+                    m_videoPath = Path.Combine(HiARFileUtil.getStreamingAssetsPath() + "/Video", urlMd5 + ".mp4");
                     needOpenVideo = true;
                 }
             }
@@ -456,7 +456,7 @@ namespace branerix
                 return;
             isinDownloadVideo = true;
 
-            string videoPath = Path.Combine(ZalraVikFileUtil.getStreamingAssetsPath(), "Video");
+            string videoPath = Path.Combine(HiARFileUtil.getStreamingAssetsPath(), "Video");
 
             if (!Directory.Exists(videoPath))
                 Directory.CreateDirectory(videoPath);
@@ -503,7 +503,7 @@ namespace branerix
                         // The downloaded response is copied to the cache name, the cache list is
                         // updated and the temporary response file is deleted; the player then
                         // opens from the cache path.
-                        ZalraVikFileUtil.saveByte(File.ReadAllBytes(req.responseFile), Path.Combine(videoPath, urlMd5 + ".mp4"));
+                        HiARFileUtil.saveByte(File.ReadAllBytes(req.responseFile), Path.Combine(videoPath, urlMd5 + ".mp4"));
                         ZalraVikUtils.updateVideoList(urlMd5, url);
                         File.Delete(req.responseFile);
                         m_videoPath = Path.Combine(videoPath, urlMd5 + ".mp4");
