@@ -65,6 +65,7 @@ namespace UnityEngine
                 for (var t = n.GetType(); t != typeof(Component); t = t.BaseType)
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         if (typeof(Object).IsAssignableFrom(f.FieldType) && f.GetValue(n) is Object v && map.TryGetValue(v, out var r)) f.SetValue(n, r);
+                        else if (f.GetValue(n) is Object[] a) for (int i = 0; i < a.Length; i++) if (a[i] is Object e && map.TryGetValue(e, out var ra)) a[i] = ra;
             if (parent != null) clone.transform.SetParent(parent, false);
             clone.RefreshTree();
             return original is Component ? map[original] : clone;

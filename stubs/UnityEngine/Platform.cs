@@ -28,9 +28,10 @@ namespace UnityEngine
         public static List<string> openedUrls { get; } = new List<string>();
         public static void OpenURL(string url) { openedUrls.Add(url); }
 
-        // A blank 1x1 PNG; a relative path is against the current directory.
+        // A blank 1x1 PNG; on the device (Android, iOS) the name is under persistentDataPath, elsewhere against the current directory.
         public static void CaptureScreenshot(string filename)
         {
+            if (platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer) filename = persistentDataPath + "/" + filename.TrimStart('/');
             File.WriteAllBytes(Path.GetFullPath(filename), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg=="));
         }
 
