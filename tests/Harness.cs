@@ -21,6 +21,7 @@ namespace Tests
         public static void App()
         {
             if (started) return;
+            if (Directory.Exists(Data)) Directory.Delete(Data, true); // a reused process id leaves an old run's files
             Directory.CreateDirectory(Data);
             Assert.NotNull(Program.BuildScene(Data, null));
             Assert.True(Program.Start(), "Main() did not run");
