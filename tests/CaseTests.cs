@@ -311,8 +311,9 @@ namespace Tests
             GameObject a = new GameObject("a"), b = new GameObject("b"), c = new GameObject("c");
             rm.Garbage.Enqueue(a); rm.Garbage.Enqueue(b); rm.Garbage.Enqueue(c);
             rm.GarbageCollect(false);
+            Assert.Equal(new[] { b, c }, rm.Garbage.ToArray());
             EngineHost.RunFrame();
-            Assert.True(a == null && b != null);
+            Assert.True(a == null);
             rm.GarbageCollect(true);
             EngineHost.RunFrame();
             Assert.True(b == null && c == null);
