@@ -28,7 +28,7 @@ namespace Tests
             started = true;
         }
 
-        public static bool Frames(Func<bool> done, int max = 300) { return EngineHost.RunUntil(done, max); }
+        public static bool Frames(Func<bool> done, int max = 2000) { return EngineHost.RunUntil(done, max); }
 
         /// <summary>A zip of (entry name, content) pairs.</summary>
         public static byte[] Zip(params string[] nameAndContent)

@@ -55,11 +55,12 @@ public class NetRequire : ILoadingStream
 
     IEnumerator Run(string destination)
     {
-        while (!abort && !www.isDone)
+        // Yields at least once, so the callbacks that Add gives after the constructor are there.
+        do
         {
             if (GetProgress != null) GetProgress(www.progress);
             yield return null;
-        }
+        } while (!abort && !www.isDone);
         if (abort) yield break;
         if (!string.IsNullOrEmpty(www.error))
         {
