@@ -79,7 +79,7 @@ namespace UnityEngine
             for (var t = c.GetType(); t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (t.Assembly != typeof(Object).Assembly && (f.IsInitOnly || !(f.IsPublic && !f.IsNotSerialized || f.IsDefined(typeof(SerializeField), false)) || !Serialized(f.FieldType))) continue;
+                    if (t.Assembly != typeof(Object).Assembly && (f.IsInitOnly || !Serialized(f) || !Serialized(f.FieldType))) continue;
                     var v = f.GetValue(c);
                     if (v is Array a) v = a.Clone();
                     else if (v is IList && v.GetType().IsGenericType) v = Activator.CreateInstance(v.GetType(), v);
@@ -87,6 +87,7 @@ namespace UnityEngine
                 }
             return n;
         }
+        internal static bool Serialized(FieldInfo f) { return f.IsPublic && !f.IsNotSerialized || f.IsDefined(typeof(SerializeField), false); }
         static bool Serialized(Type t)
         {
             if (t.IsArray) return Serialized(t.GetElementType());
@@ -138,7 +139,7 @@ namespace UnityEngine
             // As the engine's serializer does, serialized array fields start empty, not null.
             for (var t = componentType; t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (f.FieldType.IsArray && f.GetValue(c) == null && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+                    if (f.FieldType.IsArray && f.GetValue(c) == null && Serialized(f))
                         f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
             if (c is Transform nt)
             {
