@@ -82,7 +82,7 @@ namespace Tests
                 Assert.False((bool)dlg["shown"]);
 
                 Write(SourceManager.dbpath + "k83.db", new byte[1]);
-                env.Sent.Clear();
+                env.Calls.Clear();
                 CasePipeline.instance.BuildPipeline(Env.Case(83, env.Server.Url + "b/case83.zip", "k83"), null, null);
                 Assert.True(Harness.Frames(() => env.Told("101300")));
                 Assert.True(env.Told("101200"));
@@ -90,7 +90,7 @@ namespace Tests
                 Assert.Equal(0, env.Hits("/v1/api/arcase/83/getKey"));
 
                 Write(SourceManager.dbpath + "k84.db", new byte[1]);
-                env.Sent.Clear();
+                env.Calls.Clear();
                 env.Server.Route("/b/case84.zip", h => { gate.Wait(5000); return Tuple.Create(200, Pack("case84.unity3d", Assets)); });
                 CasePipeline.instance.BuildPipeline(Env.Case(84, env.Server.Url + "b/case84.zip", "k84"), null, null);
                 Assert.True(Harness.Frames(() => env.Hits("/b/case84.zip") == 1));
@@ -129,7 +129,7 @@ namespace Tests
                 Assert.False(File.Exists(SourceManager.cachepath + "bl2.zip"));
                 Assert.Equal(1, unzips);
 
-                env.Net = 0;
+                env.Network = 0;
                 new BundleLoader("bl3", url + "bl3.zip", false, this, cb, cb, null, unzip);
                 Assert.Equal(100500, got[3]);
                 Assert.Empty(env.Server.Hits);
@@ -180,7 +180,7 @@ namespace Tests
                 Assert.True(SourceManager.CheckSource("Database", "other"));
 
                 err = null;
-                env.Net = 0;
+                env.Network = 0;
                 Assert.Null(SourceManager.GetTexture("tex2", env.Server.Url + "img/tex2.jpg", false, this, null, o => err = o, null));
                 Assert.Equal(100500, err);
                 Assert.Single(env.Server.Hits);

@@ -13,37 +13,29 @@ namespace Tests
 {
     /// <summary>
     /// A case test's surroundings: a local server as the case API (SourceManager.apiurl), and this
-    /// object as the host activity, recording what the app tells it; Net answers the network
-    /// query (100500), Local answers MsgToMsg by ApiID and Args. Dispose returns to base mode and
-    /// restores the start's host and apiurl.
+    /// object as the recording host activity, whose Local answers MsgToMsg by ApiID and Args.
+    /// Dispose returns to base mode and restores the start's host and apiurl.
     /// </summary>
-    public class Env : IDisposable
+    public class Env : RecordingHost
     {
         public readonly LocalServer Server = new LocalServer();
-        public readonly List<string> Sent = new List<string>();
-        public int Net = 1;
         public Func<string, string, string> Local = (api, args) => null;
         readonly string apiurl;
-
-        public Env currentActivity { get { return this; } }
 
         public Env()
         {
             apiurl = SourceManager.apiurl;
             SourceManager.apiurl = Server.Url;
-            AndroidJavaObject.Register("com.unity3d.player.UnityPlayer", this);
         }
 
-        public int NativeApi(string json) { lock (Sent) Sent.Add(json); return json.Contains("\"100500\"") ? Net : 1; }
-        public string MsgToMsg(string json)
+        public override string MsgToMsg(string json)
         {
-            lock (Sent) Sent.Add(json);
+            Calls.Add(json);
             JsonData d = JsonMapper.ToObject(json);
             return Local((string)d["ApiID"], (string)d["Args"]);
         }
-        public void OnActionCallBack(int code, string des) { lock (Sent) Sent.Add("callback " + code); }
 
-        public bool Told(string apiId) { lock (Sent) return Sent.Exists(s => s.Contains("\"ApiID\":\"" + apiId + "\"")); }
+        public bool Told(string apiId) { return Api(apiId).Count > 0; }
         public int Hits(string path) { return Server.Count(path); }
 
         public static void Mode(string mode)
@@ -67,11 +59,11 @@ namespace Tests
             return "{\"id\":" + id + ",\"name\":\"Case" + id + "\",\"instance\":[" + string.Join(",", inst) + "]}";
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             Mode("base");
             SourceManager.apiurl = apiurl;
-            AndroidJavaObject.Register("com.unity3d.player.UnityPlayer", new UnityPlayerHost());
+            base.Dispose();
             Server.Dispose();
         }
     }
@@ -154,8 +146,8 @@ namespace Tests
                 Assert.Equal(1, env.Hits(ARCase));
 
                 Env.Mode("cloud");
-                env.Net = 0;
-                env.Sent.Clear();
+                env.Network = 0;
+                env.Calls.Clear();
                 HiAREngine.See("c73");
                 Assert.False(Harness.Frames(() => !(RecoController.instance.m_iReco is CloudReco), 20));
                 HiAREngine.Lose("c73");
@@ -163,7 +155,7 @@ namespace Tests
                 Assert.Single(env.Server.Hits);
                 Assert.Equal(72, DataBase.instance.CaseId);
 
-                env.Net = 1;
+                env.Network = 1;
                 env.Server.Route(ARCase, h => { gate.Wait(5000); return Tuple.Create(200, System.Text.Encoding.UTF8.GetBytes("{\"retCode\":0,\"item\":{\"id\":74}}")); });
                 HiAREngine.See("c74");
                 Assert.True(Harness.Frames(() => env.Hits(ARCase) == 2));

@@ -13,7 +13,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>A host activity that records what the app tells it; registered until disposed.</summary>
-    public sealed class RecordingHost : IDisposable
+    public class RecordingHost : IDisposable
     {
         const string Player = "com.unity3d.player.UnityPlayer";
         public readonly List<string> Calls = new List<string>();
@@ -24,10 +24,10 @@ namespace Tests
         public RecordingHost currentActivity { get { return this; } }
 
         public RecordingHost() { AndroidJavaObject.Register(Player, this); }
-        public int NativeApi(string json) { Calls.Add(json); return json.Contains("100500") ? Network : 1; }
-        public string MsgToMsg(string json) { Calls.Add(json); return Reply; }
+        public int NativeApi(string json) { Calls.Add(json); return json.Contains("\"100500\"") ? Network : 1; }
+        public virtual string MsgToMsg(string json) { Calls.Add(json); return Reply; }
         public void OnActionCallBack(int code, string des) { Calls.Add(code + " " + des); }
-        public void Dispose() { AndroidJavaObject.Register(Player, new UnityPlayerHost()); }
+        public virtual void Dispose() { AndroidJavaObject.Register(Player, new UnityPlayerHost()); }
 
         /// <summary>The messages with this ApiID, parsed.</summary>
         public List<JsonData> Api(string id)
