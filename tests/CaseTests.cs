@@ -250,12 +250,13 @@ namespace Tests
         public void UnzipNamesTheBundleAndDeletesTheZip()
         {
             string zip = SourceManager.cachepath + "uz1.zip", dir = SourceManager.bundlepath + "uz1";
-            Write(zip, Harness.Zip("uz1.unity3d", "bundle", "notes.txt", "n"));
+            Write(zip, Harness.Zip("uz1.unity3d", "bundle", "notes.txt", "n", "sub/b.txt", "b", "p/q/1.txt", "1", "r/s/2.txt", "2", "p/q/3.txt", "3"));
             object got = "none";
             Zip.DcompressFileAsync(zip, dir, o => got = o, o => got = o);
             Assert.True(Harness.Frames(() => got == null));
             Assert.Equal("bundle", File.ReadAllText(dir + "/bundle.unity3d"));
             Assert.Equal("n", File.ReadAllText(dir + "/notes.txt"));
+            Assert.Equal("b3", File.ReadAllText(dir + "/sub/b.txt") + File.ReadAllText(dir + "/p/q/3.txt"));
             Assert.False(File.Exists(zip));
         }
 

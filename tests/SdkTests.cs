@@ -279,21 +279,20 @@ namespace Tests
             {
                 vp = Video<CountingPlayer>(null, v => v.AbsolutePath = clip);
                 Assert.True(Harness.Frames(() => Shows(vp), 5));
-                // Disabled, it pauses; enabled, it reopens and auto-plays from there.
+                // Disabled, it pauses; enabled as a new player, it reopens and auto-plays from 0.
                 EngineHost.RunFrames(10);
-                int at = vp.getCurrentPosition();
                 vp.gameObject.SetActive(false);
                 EngineHost.RunFrames(30);
                 vp.gameObject.SetActive(true);
                 Assert.False(Shows(vp));
                 Assert.True(Harness.Frames(() => Shows(vp), 5));
-                Assert.InRange(vp.getCurrentPosition(), at, at + 67);
+                Assert.InRange(vp.getCurrentPosition(), 0, 67);
                 EngineHost.RunFrames(10);
-                Assert.InRange(vp.getCurrentPosition(), at + 300, at + 400);
+                Assert.InRange(vp.getCurrentPosition(), 300, 400);
 
                 // Re-added after its last removal, a paused player stays paused.
                 vp.Pause();
-                at = vp.getCurrentPosition();
+                int at = vp.getCurrentPosition();
                 vp.gameObject.SetActive(false);
                 vp.gameObject.SetActive(true);
                 Assert.True(Harness.Frames(() => Shows(vp), 5));

@@ -11,7 +11,7 @@ public class DataBase
     Dictionary<int, CaseData> CaseDict = new Dictionary<int, CaseData>();
     readonly CaseData emptyData = new CaseData();
 
-    public int CaseId;
+    public int CaseId = -1;
     public string m_CaseID;
 
     public bool IsCloud = false;
@@ -19,8 +19,7 @@ public class DataBase
     public DataBase()
     {
         instance = this;
-        // Id -1 maps to an empty case, but CaseId starts at 0, so lookups throw until SwitchCase
-        // is called with a known id.
+        // Id -1 maps to an empty case, the current one until SwitchCase is called.
         CaseDict.Add(-1, emptyData);
     }
     public void AddCase(int id, string json)

@@ -96,10 +96,10 @@ public class ZipRequest : ILoadingStream
                 string fileName = Path.GetFileName(theEntry.Name);
                 if (directoryName != " ")
                 {
+                    filefolder = outFile + "/" + directoryName + "/";
                     //如果目录不存在则创建
-                    if (!Directory.Exists(outFile + "/" + directoryName))
+                    if (!Directory.Exists(filefolder))
                     {
-                        filefolder = outFile + "/" + directoryName;
                         Directory.CreateDirectory(filefolder);
                     }
                 }
@@ -114,7 +114,7 @@ public class ZipRequest : ILoadingStream
                 }
                 if (directoryName == folder)
                 {
-                    filefolder = outFile + "/" + folder;
+                    filefolder = outFile + "/" + folder + "/";
                 }
 
                 if (fileName != String.Empty)

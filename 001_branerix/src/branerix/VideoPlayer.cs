@@ -430,11 +430,9 @@ namespace branerix
                     GetComponent<UnityEngine.Renderer>().material = m_mPlay;
                     transform.localScale = originScale;
                     GetComponent<UnityEngine.Renderer>().enabled = true;
-                    // The seek must come after needUpdateVideoTexture is set to have effect, but
-                    // here it comes first, so seekTo returns without calling the back end.
+                    needUpdateVideoTexture = true;
                     if (isNewPlayer)
                         seekTo(0);
-                    needUpdateVideoTexture = true;
                     // Auto-play resumes only from READY or PLAYING; a user Pause or Stop survives
                     // a reopen.
                     if (m_autoPlay && (pState == PlayState.READY || pState == PlayState.PLAYING))

@@ -62,6 +62,7 @@ namespace Lorvevio
 
             errorcb = o =>
             {
+                thread = null;
                 // A zero code means nothing is retried; any other code, including the offline
                 // 100500, goes to the local database.
                 if (Convert.ToInt32(o) != 0)
@@ -93,9 +94,6 @@ namespace Lorvevio
                         }
                     }
                 }
-                // Runs after the local query is started too, so a local asset load that has begun
-                // is no longer tracked by Abort.
-                thread = null;
             };
 
 
