@@ -89,7 +89,7 @@ public static class Program
                 EngineHost.RunFrame();
                 Input.ReleaseKey(KeyCode.Escape);
                 break;
-            case "frames": EngineHost.RunFrames(int.Parse(arg)); return;
+            case "frames": EngineHost.RunUntil(() => false, int.Parse(arg)); return;
             case "": return;
             default: Console.WriteLine("unknown command: " + line); return;
         }

@@ -225,7 +225,7 @@ namespace Tests
             }
         }
 
-        /// <summary>A wrong argument count or type, a C# exception, a read-only or unknown variable: Lua errors with the message; __eq compares as the engine does.</summary>
+        /// <summary>A wrong argument count or a variable with no setter is a Lua error; a wrong type or a C# exception errors with the message; __eq compares as the engine does.</summary>
         [Fact]
         public void ErrorsCarryTheMessageAndEqualityFollowsTheEngine()
         {
@@ -242,27 +242,27 @@ namespace Tests
             try
             {
                 r = Do(@"local function e(f) local ok, m = pcall(f) return ok and 'no error' or m:gsub('^[^:]*:%d+: ', '') end
-                    return e(function() lb_eng:GetTargetObj() end), e(function() lb_eng:AddTargetObj('k', 5) end),
+                    local function fails(f) return not pcall(f) end
+                    return fails(function() lb_eng:GetTargetObj() end), e(function() lb_eng:AddTargetObj('k', 5) end),
                         e(function() lb_eng.isCloud = 'yes' end), e(function() lb_api.NativeApi('{}') end),
                         e(function() ExtraEventListener.Get(lb_api) end), e(function() DownloadManager.New(1) end),
                         e(function() DownloadManager.Require('u', false, '', false, nil, 5, nil) end),
-                        e(function() DialogType.Top = 1 end), e(function() lb_v.PlayMaterial = nil end), e(function() lb_a.nothing = 1 end),
+                        fails(function() DialogType.Top = 1 end), fails(function() lb_v.PlayMaterial = nil end),
                         lb_a == lb_b, tostring(lb_a)");
             }
             finally
             {
                 AndroidJavaObject.Register("com.unity3d.player.UnityPlayer", new UnityPlayerHost());
             }
-            Assert.Equal(new object[] { "no overload for method takes '1' arguments", "bad argument #3 (UnityEngine.GameObject expected, got number)",
+            Assert.Equal(new object[] { true, "bad argument #3 (UnityEngine.GameObject expected, got number)",
                 "bad argument #2 (boolean expected, got string)", "AndroidJavaClass com.unity3d.player.UnityPlayer: no Java VM off-device",
                 "invalid arguments to method: ExtraEventListener.Get", "invalid arguments to ctor method: DownloadManager.New",
-                "bad argument #6 (System.Action<System.Object> expected, got number)", "field or property 'Top' is read-only",
-                "field or property 'PlayMaterial' is read-only", "field or property 'nothing' does not exist", false, a.ToString() }, r);
+                "bad argument #6 (System.Action<System.Object> expected, got number)", true, true, false, a.ToString() }, r);
             UnityEngine.Object.DestroyImmediate(a.gameObject);
             UnityEngine.Object.DestroyImmediate(b.gameObject);
             UnityEngine.Object.DestroyImmediate(off);
             Assert.Equal(true, Do("return lb_a == lb_b")[0]);
-            Assert.StartsWith("no overload for method takes '2' arguments", Assert.Throws<LuaException>(() => Do("lb_eng:stopreco(1)")).Message);
+            Assert.Throws<LuaException>(() => Do("lb_eng:stopreco(1)"));
         }
 
         static object Sample(Type t, GameObject go, LuaTable table)

@@ -12,12 +12,18 @@ namespace LuaInterface
         // Lua half of the binding. C# functions run through wrap(), which raises the error a C# function reports.
         // A class table is the metatable of its instances; lookups walk functions, getters, setters up the ".base" chain.
         const string Boot = @"
-local indexerr, gc, tostr, read = ...
+local indexerr, gc, tostr, read, log = ...
 local rawget, rawset, getmetatable, setmetatable, error, tostring, type = rawget, rawset, getmetatable, setmetatable, error, tostring, type
 local ERR, T = {}, {}
 local function chk(a, ...) if a == ERR then error((...), 0) end return a, ... end
 function T.wrap(f) return function(...) return chk(f(...)) end end
-tostr, read = T.wrap(tostr), T.wrap(read)
+tostr, read, log = T.wrap(tostr), T.wrap(read), T.wrap(log)
+-- print goes to the program's log, in order with the C# side's lines.
+function print(...)
+  local t = {}
+  for i = 1, select('#', ...) do t[i] = tostring((select(i, ...))) end
+  log(table.concat(t, '\t'))
+end
 local function lookup(c, self, k)
   while c do
     local v = rawget(c, k)
@@ -26,16 +32,16 @@ local function lookup(c, self, k)
     if v ~= nil then return v(self) end
     c = rawget(c, '.base')
   end
-  if indexerr then error(""field or property '"" .. tostring(k) .. ""' does not exist"", 3) end
+  if indexerr then error(""no member "" .. tostring(k) .. "" to read"", 3) end
 end
 local function assign(c, self, k, v)
   while c do
     local s = rawget(c, '.set')[k]
     if s ~= nil then return s(self, v) end
-    if rawget(c, '.get')[k] ~= nil or rawget(c, k) ~= nil then error(""field or property '"" .. tostring(k) .. ""' is read-only"", 3) end
+    if rawget(c, '.get')[k] ~= nil or rawget(c, k) ~= nil then error(""member "" .. tostring(k) .. "" cannot be assigned"", 3) end
     c = rawget(c, '.base')
   end
-  error(""field or property '"" .. tostring(k) .. ""' does not exist"", 3)
+  error(""no member "" .. tostring(k) .. "" to assign"", 3)
 end
 local function idx(self, k) return lookup(getmetatable(self), self, k) end
 local function newidx(self, k, v) return assign(getmetatable(self), self, k, v) end
@@ -67,7 +73,7 @@ return T";
         static readonly Dictionary<IntPtr, LuaState> states = new Dictionary<IntPtr, LuaState>();
         static readonly List<LuaState> byId = new List<LuaState>();
         static readonly List<LuaCSFunction> alive = new List<LuaCSFunction>();
-        static readonly LuaCSFunction gcFn = Tramp(Gc), strFn = Tramp(Str), readFn = Tramp(Read);
+        static readonly LuaCSFunction gcFn = Tramp(Gc), strFn = Tramp(Str), readFn = Tramp(Read), logFn = Tramp(Log);
 
         public IntPtr L;
         readonly int id, helper;
@@ -104,7 +110,8 @@ return T";
             LuaDLL.lua_pushcclosure(L, gcFn, 0);
             LuaDLL.lua_pushcclosure(L, strFn, 0);
             LuaDLL.lua_pushcclosure(L, readFn, 0);
-            Call(4, 1);
+            LuaDLL.lua_pushcclosure(L, logFn, 0);
+            Call(5, 1);
             helper = LuaDLL.luaL_ref(L, REG);
             foreach (string k in new[] { "err", "ud", "rev" })
             {
@@ -170,6 +177,12 @@ return T";
             return 1;
         }
 
+        static int Log(IntPtr l)
+        {
+            Debugger.Log(LuaDLL.lua_tostring(l, 1));
+            return 0;
+        }
+
         public void Start()
         {
             PushHelper("flag");
@@ -208,7 +221,7 @@ return T";
         public object[] Call(string funcName, params object[] args)
         {
             LuaFunction f = GetFunction(funcName);
-            if (f == null) throw new LuaException("Lua function " + funcName + " not exists");
+            if (f == null) throw new LuaException("no Lua function named " + funcName);
             return f.Call(args);
         }
 

@@ -109,7 +109,7 @@ namespace LuaInterface
         public static void CheckArgsCount(IntPtr L, int count)
         {
             int n = LuaDLL.lua_gettop(L);
-            if (n != count) throw new LuaException(string.Format("no overload for method takes '{0}' arguments", n));
+            if (n != count) throw new LuaException(string.Format("{0} arguments given where the method takes {1}", n, count));
         }
 
         public static LuaFunction ToLuaFunction(IntPtr L, int stackPos)
