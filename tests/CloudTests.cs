@@ -86,6 +86,9 @@ namespace Tests
                 Env.Mode("cloud");
                 HiAREngine.See("c71");
                 Assert.True(Harness.Frames(() => RecoController.instance.m_iReco is SingleCase));
+                // The target made from the cloud result takes the size the case gives its key.
+                LuaImageTarget target = RecoController.instance.GetTargetObj("c71").GetComponent<LuaImageTarget>();
+                Assert.Equal(new[] { 4f, 3f }, new[] { target.imgWidth, target.imgHeight });
                 HiAREngine.Lose("c71");
 
                 Assert.Contains("?targetId=c71&appkey=", env.Server.Hits[0].PathAndQuery);

@@ -91,10 +91,10 @@ namespace Tests
                 L["lb_url"] = srv.Url; L["lb_api"] = GameObject.Find("UnityAPI").GetComponent<UnityAPI>(); L["lb_go"] = go; L["lb_tr"] = go.transform;
                 L["lb_model"] = go.AddComponent<CUnityModel>(); L["lb_view"] = view; L["lb_msg"] = new Message();
                 L["lb_mgr"] = AppFacade.Instance.GetManager<LuaManager>("LuaManager"); L["lb_res"] = LuaFramework.ResourceManager.instance;
-                var r = Do(@"local api, r = lb_api, {}
+                var r = Do(@"local api, r = UnityAPIClass, {}
                     r[1] = DialogType.IntToEnum(2) == DialogType.Top and tostring(DialogType.Editor)
                     r[2] = api.NativeApi('{}') r[3] = api.MsgToMsg('hi') api.OnActionCallBack(200, 'ok')
-                    api:API('{""ApiID"":""0"",""ApiDes"":""bad""}') api:MemoryCall()
+                    api.API(lb_api, '{""ApiID"":""0"",""ApiDes"":""bad""}') api.MemoryCall(lb_api)
                     r[4] = api.apilock api.apilock = true r[5] = api.apilock api.apilock = false
                     lb_view:OnMessage(lb_msg) r[9] = tostring(lb_mgr) r[10] = lb_mgr == lb_res
                     local l = ExtraEventListener.Get(lb_go)

@@ -158,14 +158,16 @@ namespace Tests
             DataBase.instance.AddCase(9100, "{\"id\":9100,\"name\":\"t\",\"instance\":[" + targets + "]}");
             DataBase.instance.SwitchCase(9100);
             Program.Command("api " + RecordingHost.Msg("400100", "single"));
+            RecoInterface mode = Reco.m_iReco;
+            RecoCall[] lua = { mode.OnFound, mode.OnTracked, mode.OnLost };
             try
             {
-                Assert.IsType<SingleCase>(Reco.m_iReco);
+                Assert.IsType<SingleCase>(mode);
                 test();
             }
             finally
             {
-                Reco.m_iReco.OnFound = Reco.m_iReco.OnTracked = Reco.m_iReco.OnLost = null;
+                mode.OnFound = lua[0]; mode.OnTracked = lua[1]; mode.OnLost = lua[2];
                 Program.Command("api " + RecordingHost.Msg("400100", "base"));
                 DataBase.instance.SwitchCase(before);
                 DataBase.instance.RemoveCase(9100);
@@ -180,6 +182,14 @@ namespace Tests
             GameObject target = Engine.GetTargetObj("rk1");
             InCase(() =>
             {
+                // The Lua single mode's own handlers log the key.
+                var output = new StringWriter();
+                TextWriter was = Console.Out;
+                Console.SetOut(output);
+                try { Program.Command("see rk1"); Program.Command("lose rk1"); }
+                finally { Console.SetOut(was); }
+                Assert.Matches("(?s)found: rk1\n.*lost: rk1\n", output.ToString().Replace("\r", ""));
+
                 var objs = new List<GameObject>();
                 var log = Record(objs);
                 Program.Command("see rk1");

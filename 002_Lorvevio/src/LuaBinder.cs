@@ -2,7 +2,7 @@ using LuaInterface;
 
 /// <summary>
 /// Registers every wrap into a new Lua state, each in its module (the class tables of the
-/// branerix types in "branerix", the others global).
+/// branerix and Lorvevio types in their namespace's module, the others global).
 /// </summary>
 public static class LuaBinder
 {
@@ -20,6 +20,10 @@ public static class LuaBinder
 		RecoControllerWrap.Register(L);
 		CasePipelineWrap.Register(L);
 		LuaImageTargetWrap.Register(L);
+		RecoResultWrap.Register(L);
+		L.BeginModule("Lorvevio");
+		Lorvevio_RecoInterfaceWrap.Register(L);
+		L.EndModule();
 		L.BeginModule("branerix");
 		branerix_TargetWrap.Register(L);
 		branerix_ImageTargetWrap.Register(L);

@@ -65,15 +65,27 @@ public class TartgetDynamic : MonoBehaviour
     }
 
     /// <summary>
-    /// False when there is no key (its database is missing); a key that has a target keeps it.
+    /// False when there is no key (its database is missing); a key that has a target keeps it, and
+    /// takes the width and height given when they are above 0.
     /// </summary>
     bool AddTarget(IKEY key, int width, int height)
     {
         if (key == null) return false;
         HiAREngineBehaviour engine = (HiAREngineBehaviour)HiAREngine.instance;
-        if (engine.GetTargetObj(key.KeyID) != null) return true;
-        GameObject go = new GameObject(key.KeyID);
-        LuaImageTarget target = go.AddComponent<LuaImageTarget>();
+        GameObject go = engine.GetTargetObj(key.KeyID);
+        LuaImageTarget target;
+        if (go != null)
+        {
+            if (width > 0 && height > 0)
+            {
+                target = go.GetComponent<LuaImageTarget>();
+                target.imgWidth = width;
+                target.imgHeight = height;
+            }
+            return true;
+        }
+        go = new GameObject(key.KeyID);
+        target = go.AddComponent<LuaImageTarget>();
         target.imageName = key.KeyID;
         target.imgWidth = width;
         target.imgHeight = height;
