@@ -22,7 +22,7 @@ public class CasePipelineWrap
 		{
 			ToLua.CheckArgsCount(L, 4);
 			CasePipeline obj = (CasePipeline)ToLua.CheckObject(L, 1, typeof(CasePipeline));
-			obj.BuildPipeline(ToLua.CheckString(L, 2), RecoControllerWrap.CheckAction(L, 3), RecoControllerWrap.CheckAction(L, 4));
+			obj.BuildPipeline(ToLua.CheckString(L, 2), RecoControllerWrap.CheckDelegate<Action<object>>(L, 3), RecoControllerWrap.CheckDelegate<Action<object>>(L, 4));
 			return 0;
 		}
 		catch(Exception e)

@@ -59,7 +59,7 @@ public class Lorvevio_RecoInterfaceWrap {
 
 		try {
 			o = LuaInterface.ToLua.ToObject(L, 1);
-			((Lorvevio.RecoInterface)o).OnFound = CheckRecoCall(L, 2);
+			((Lorvevio.RecoInterface)o).OnFound = RecoControllerWrap.CheckDelegate<Lorvevio.RecoCall>(L, 2);
 			return 0;
 		}
 		catch (System.Exception e) {
@@ -73,7 +73,7 @@ public class Lorvevio_RecoInterfaceWrap {
 
 		try {
 			o = LuaInterface.ToLua.ToObject(L, 1);
-			((Lorvevio.RecoInterface)o).OnTracked = CheckRecoCall(L, 2);
+			((Lorvevio.RecoInterface)o).OnTracked = RecoControllerWrap.CheckDelegate<Lorvevio.RecoCall>(L, 2);
 			return 0;
 		}
 		catch (System.Exception e) {
@@ -87,21 +87,11 @@ public class Lorvevio_RecoInterfaceWrap {
 
 		try {
 			o = LuaInterface.ToLua.ToObject(L, 1);
-			((Lorvevio.RecoInterface)o).OnLost = CheckRecoCall(L, 2);
+			((Lorvevio.RecoInterface)o).OnLost = RecoControllerWrap.CheckDelegate<Lorvevio.RecoCall>(L, 2);
 			return 0;
 		}
 		catch (System.Exception e) {
 			return LuaInterface.LuaDLL.toluaL_exception(L, e, o == null ? "attempt to index OnLost on a nil value" : e.Message);
 		}
-	}
-
-	// As ExtraEventListener's handlers: a Lua function is wrapped into a new delegate, anything
-	// else must already be a RecoCall (or nil).
-	private static Lorvevio.RecoCall CheckRecoCall(System.IntPtr L, int pos) {
-		if (LuaInterface.LuaDLL.lua_type(L, pos) != LuaInterface.LuaTypes.LUA_TFUNCTION) {
-			return (Lorvevio.RecoCall)LuaInterface.ToLua.CheckObject(L, pos, typeof(Lorvevio.RecoCall));
-		}
-		LuaInterface.LuaFunction func = LuaInterface.ToLua.ToLuaFunction(L, pos);
-		return DelegateFactory.CreateDelegate(typeof(Lorvevio.RecoCall), func) as Lorvevio.RecoCall;
 	}
 }

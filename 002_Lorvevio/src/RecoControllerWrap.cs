@@ -22,7 +22,7 @@ public class RecoControllerWrap
 		{
 			ToLua.CheckArgsCount(L, 4);
 			RecoController obj = (RecoController)ToLua.CheckObject(L, 1, typeof(RecoController));
-			obj.SwitchInterface(ToLua.CheckString(L, 2), CheckAction(L, 3), CheckAction(L, 4));
+			obj.SwitchInterface(ToLua.CheckString(L, 2), CheckDelegate<Action<object>>(L, 3), CheckDelegate<Action<object>>(L, 4));
 			return 0;
 		}
 		catch(Exception e)
@@ -39,12 +39,12 @@ public class RecoControllerWrap
 	}
 
 	/// <summary>
-	/// A callback slot: a Lua function wrapped through DelegateFactory, an Action&lt;object&gt; or nil.
+	/// A delegate slot: a Lua function wrapped through DelegateFactory, a T or nil.
 	/// </summary>
-	internal static Action<object> CheckAction(IntPtr L, int pos)
+	internal static T CheckDelegate<T>(IntPtr L, int pos) where T : class
 	{
 		if (LuaDLL.lua_type(L, pos) != LuaTypes.LUA_TFUNCTION)
-			return (Action<object>)ToLua.CheckObject(L, pos, typeof(Action<object>));
-		return (Action<object>)DelegateFactory.CreateDelegate(typeof(Action<object>), ToLua.ToLuaFunction(L, pos));
+			return (T)ToLua.CheckObject(L, pos, typeof(T));
+		return (T)(object)DelegateFactory.CreateDelegate(typeof(T), ToLua.ToLuaFunction(L, pos));
 	}
 }
