@@ -72,20 +72,19 @@ public class TartgetDynamic : MonoBehaviour
     {
         if (key == null) return false;
         HiAREngineBehaviour engine = (HiAREngineBehaviour)HiAREngine.instance;
-        GameObject go = engine.GetTargetObj(key.KeyID);
-        LuaImageTarget target;
-        if (go != null)
+        GameObject had = engine.GetTargetObj(key.KeyID);
+        if (had != null)
         {
             if (width > 0 && height > 0)
             {
-                target = go.GetComponent<LuaImageTarget>();
-                target.imgWidth = width;
-                target.imgHeight = height;
+                LuaImageTarget old = had.GetComponent<LuaImageTarget>();
+                old.imgWidth = width;
+                old.imgHeight = height;
             }
             return true;
         }
-        go = new GameObject(key.KeyID);
-        target = go.AddComponent<LuaImageTarget>();
+        GameObject go = new GameObject(key.KeyID);
+        LuaImageTarget target = go.AddComponent<LuaImageTarget>();
         target.imageName = key.KeyID;
         target.imgWidth = width;
         target.imgHeight = height;
