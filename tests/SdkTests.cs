@@ -234,7 +234,7 @@ namespace Tests
         public void S4_VideoOnATargetPlaysALocalClip()
         {
             Harness.App();
-            string clip = Path.Combine(Application.streamingAssetsPath, "sdk-test.mp4");
+            string clip = Path.Combine(Application.streamingAssetsPath, "sdk-test.mp4"), big = clip + ".big.mp4";
             File.WriteAllBytes(clip, Mp4(320, 240, 5000));
             var target = MakeTarget<Target>("sdk-video");
             VideoPlayer vp = null;
@@ -264,8 +264,24 @@ namespace Tests
                 Assert.True(target.PlayFullScreen);
                 vp.playOriginScale();
                 Assert.False(target.PlayFullScreen);
+
+                // The shared Windows player: a clip taken over by another back end, a changed clip and a
+                // closed one are each opened anew, at their own size.
+                File.WriteAllBytes(big, Mp4(640, 360, 3000));
+                var win = new VideoPlayerForWindows(vp);
+                Texture2D got = null;
+                win.Open(clip, t => got = t);
+                new VideoPlayerForWindows(vp).Open(big, t => { });
+                win.Open(big, t => got = t);
+                Assert.Equal(360, got.height);
+                win.Open(clip, t => got = t);
+                Assert.Equal(240, got.height);
+                win.Close();
+                got = null;
+                win.Open(clip, t => got = t);
+                Assert.Equal(320, got.width);
             }
-            finally { Destroy(vp, target); File.Delete(clip); }
+            finally { Destroy(vp, target); File.Delete(clip); File.Delete(big); }
         }
 
         [Fact]
@@ -348,6 +364,9 @@ namespace Tests
                     Application.internetReachability = NetworkReachability.NotReachable;
                     try { bad.DownLoadVideo(url); }
                     finally { Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
+                    bad.RegisterLoadVideoEventHandler(null);
+                    bad.DownLoadVideo("");
+                    bad.RegisterLoadVideoEventHandler(ev2);
                     bad.DownLoadVideo(srv.Url + "gone.mp4");
                     Assert.True(Harness.Frames(() => ev2.Log.Count == 6));
                     Assert.Equal(new[] { "start ", "error url is null or empty", "start " + url, "error Network unavaliable", "start " + srv.Url + "gone.mp4" }, ev2.Log.Take(5));
@@ -368,7 +387,7 @@ namespace Tests
             Assert.Equal(2, bp.GetVideoType(""));
             Assert.Equal(2, bp.GetVideoType("://x.mp4"));
             Assert.Equal(1, bp.GetVideoType("HTTP://h/x.mp4"));
-            Assert.Equal(0, bp.GetVideoType("https://h/x.mp4"));
+            Assert.Equal(1, bp.GetVideoType("https://h/x.mp4"));
             Assert.Equal(0, bp.GetVideoType("/sdcard/x.mp4"));
             Assert.Equal("file:///", Platform.PlatformPath());
             var was = Application.platform;
@@ -425,14 +444,14 @@ namespace Tests
                 Assert.True(Near(new Vector3(350, 175, 1000), cam.localToWorldMatrix.inverse.MultiplyPoint3x4(target.transform.position), 0.1f));
                 target._isCenter = false;
 
-                // Full screen: placed at the screen centre by setIdentifyPose, scaled by the smaller of the
-                // screen's aspect (1920:1080) and the target's (2:1).
+                // Full screen: placed at the screen centre by setIdentifyPose, scaled by the larger of the
+                // screen's aspect (1920:1080) and the target's (2:1), so it fills the screen.
                 target.PlayFullScreen = true;
                 cam.position = Vector3.zero;
                 cam.rotation = Quaternion.identity;
                 EngineHost.RunFrame();
                 Assert.True(Near(Vector3.zero, new Vector3(target.transform.position.x, target.transform.position.y, 0)));
-                Assert.True(Near(Vector3.one * (1920f / 1080), target.transform.localScale, 0.001f));
+                Assert.True(Near(Vector3.one * 2, target.transform.localScale, 0.001f));
                 target.PlayFullScreen = false;
 
                 HiAREngine.Lose("sdk-track");

@@ -43,11 +43,11 @@ public abstract class BasePlayer  {
 	public int GetVideoType(string path)
 	{
 		LogUtil.Log ("getVideoType------------" + path);
-		// Returns 2 for null, empty or a path starting with "://", 1 for http (https falls through
-		// to 0), and 0 for anything else.
+		// Returns 2 for null, empty or a path starting with "://", 1 for http and https, and 0 for
+		// anything else.
 		if (path == null || path.Equals ("")) {
 			return 2;
-		} else if (path.StartsWith ("http://",StringComparison.OrdinalIgnoreCase)) {								
+		} else if (path.StartsWith ("http://",StringComparison.OrdinalIgnoreCase) || path.StartsWith ("https://",StringComparison.OrdinalIgnoreCase)) {								
 			return 1;
 		} else if (!path.StartsWith ("://")) {			
 			return 0;

@@ -346,9 +346,9 @@ public class Target : MonoBehaviour, ITarget {
 		float ratio_target=ratio_height*1.0f/weight_width;
 		float scale = 1f;
 		if (ratio_screen > ratio_target) {
-			scale = ratio_height * 1.0f / weight_width;
-		} else {
 			scale = ratio_width * 1.0f / ratio_height;
+		} else {
+			scale = ratio_height * 1.0f / weight_width;
 		}
 
 		return  scale;

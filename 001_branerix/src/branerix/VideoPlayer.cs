@@ -445,8 +445,8 @@ namespace branerix
 
         #region download
         /// <summary>
-        /// Re-entry is blocked by isinDownloadVideo. On an empty URL or no network the flag is
-        /// cleared only when a handler is registered; with no handler later calls return at once.
+        /// Re-entry is blocked by isinDownloadVideo while a download runs. On an empty URL or no
+        /// network the flag is cleared at once, with or without a handler.
         /// </summary>
         public void DownLoadVideo(string url)
         {
@@ -466,18 +466,18 @@ namespace branerix
 
             if (String.IsNullOrEmpty(url))
             {
+                isinDownloadVideo = false;
                 if (loadVideoEventHandler != null)
                 {
-                    isinDownloadVideo = false;
                     loadVideoEventHandler.OnLoadError(new Exception("url is null or empty"));
                 }
                 
             } 
             else if (UnityEngine.Application.internetReachability == UnityEngine.NetworkReachability.NotReachable)
             {
+                isinDownloadVideo = false;
                 if (loadVideoEventHandler != null)
                 {
-                    isinDownloadVideo = false;
                     loadVideoEventHandler.OnLoadError(new Exception("Network unavaliable"));
                 }
             }

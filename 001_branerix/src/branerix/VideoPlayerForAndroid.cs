@@ -220,10 +220,13 @@ namespace branerix
                 }
                 if (!String.IsNullOrEmpty(www.error))
                 {
+                    LogUtil.Log("copy video failed: " + www.error);
+                    www.Dispose();
                     return;
                 }
 
                 File.WriteAllBytes(savePath, www.bytes);
+                www.Dispose();
 
 			}
 		}

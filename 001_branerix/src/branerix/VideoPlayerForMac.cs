@@ -196,8 +196,8 @@ namespace branerix
         
         public override int Open (String resource , Action<Texture2D> ready)
         {
-            // Returns 0 for a busy player or a blank path, and 1 when an open was started or a
-            // cached texture reused.
+            // Returns 0 for a busy player, a blank path or a native open that fails, and 1 when an
+            // open was started or a cached texture reused.
             if (progressing)
                 return 0;
             if (resource.Trim().Length == 0)
@@ -214,7 +214,14 @@ namespace branerix
 
                 progressing = true;
 
-                VideoPlayerForMac.video_texture_open(VideoPlayerForMac.pushPlayer(this), nativePtr, resource, false, VideoPlayerForMac.onVideoReady);
+                int index = VideoPlayerForMac.pushPlayer(this);
+                if (!VideoPlayerForMac.video_texture_open(index, nativePtr, resource, false, VideoPlayerForMac.onVideoReady))
+                {
+                    VideoPlayerForMac.erasePlayer(index);
+                    progressing = false;
+                    path = null;
+                    return 0;
+                }
             }
             else
             {
@@ -233,6 +240,8 @@ namespace branerix
         public override int Close()
         {
             VideoPlayerForMac.video_texture_close(nativePtr);
+            // A closed clip is opened anew by the next Open, even for the same path.
+            path = null;
 
             return 0;
         }

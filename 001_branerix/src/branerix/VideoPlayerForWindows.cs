@@ -15,6 +15,7 @@ namespace branerix
         private int m_videoWidth = 0;
         private int m_videoHeight = 0;
         private int m_videoPlayerId = -1;
+        private string m_path = null;
 
         public VideoPlayerForWindows(VideoPlayer vp) : base(vp)
         {
@@ -69,9 +70,9 @@ namespace branerix
 
         public override int Open(string resource, System.Action<UnityEngine.Texture2D> prepareTexture)
         {
-            // If this instance already owns the shared player, the existing texture is returned.
-            // This reads player before the null check below.
-            if (player.CurrentID == m_videoPlayerId)
+            // If this instance already owns the shared player with this clip open, the existing
+            // texture is returned. This reads player before the null check below.
+            if (player.CurrentID == m_videoPlayerId && resource == m_path && m_movieTexture != null)
             {
                 prepareTexture.Invoke(m_movieTexture);
                 return 1;
@@ -81,6 +82,7 @@ namespace branerix
                 return 1;
 
             player.CurrentID = m_videoPlayerId;
+            m_path = resource;
 
             string fileResource = resource;
 
@@ -92,10 +94,10 @@ namespace branerix
             if (m_videoWidth <= 0 || m_videoHeight <= 0)
                 return 1;
 
-            if (m_movieTexture == null)
+            if (m_movieTexture == null || m_movieTexture.width != m_videoWidth || m_movieTexture.height != m_videoHeight)
                 m_movieTexture = new Texture2D(m_videoWidth, m_videoHeight, TextureFormat.ARGB32, false);
 
-            if (m_frameData == null)
+            if (m_frameData == null || m_frameData.Length != m_videoWidth * m_videoHeight)
                 m_frameData = new Color32[m_videoWidth * m_videoHeight];
                         
             m_movieTexture.hideFlags = HideFlags.HideAndDontSave;

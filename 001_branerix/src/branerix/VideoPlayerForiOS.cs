@@ -178,8 +178,8 @@ namespace branerix
 
         public override int Open(string resource, System.Action<UnityEngine.Texture2D> ready)
         {
-            // Opens while one is in progress are dropped, and an empty path returns 0 without
-            // invoking ready.
+            // Opens while one is in progress are dropped, and an empty path or a native open that
+            // fails returns 0 without invoking ready.
             if (progressing) return 0;
             if (resource.Trim().Length == 0)
             {
@@ -191,7 +191,14 @@ namespace branerix
                 callback = ready;
                 path = resource;
                 progressing = true;
-                video_texture_open(pushPlayer(this), nativePtr, resource, false, onVideoReady);
+                int index = pushPlayer(this);
+                if (!video_texture_open(index, nativePtr, resource, false, onVideoReady))
+                {
+                    erasePlayer(index);
+                    progressing = false;
+                    path = null;
+                    return 0;
+                }
             }
             else
             {
@@ -209,6 +216,8 @@ namespace branerix
         public override int Close()
         {
             video_texture_close(nativePtr);
+            // A closed clip is opened anew by the next Open, even for the same path.
+            path = null;
             return 0;
         }
 
