@@ -306,6 +306,7 @@ namespace Tests
             Assert.False(go.activeSelf);
             Assert.Same(go, SourceManager.GetObj("rz1/model"));
             rm.ReleaseBundle("rz1", true);
+            rm.ReleaseBundle("rz1", true);   // already released: nothing to remove
             Assert.False(rm.CheckBundle("rz1"));
             Assert.Null(SourceManager.GetObj("rz1/model"));
 

@@ -31,6 +31,7 @@ public class CUnityRoot : CUnityBase {
         {
             AppConst.RecieveShadow = www.text == "0";
         }
+        www.Dispose();
         // Never ends: resources are collected every 2 seconds for as long as this object lives.
         while (true)
         {

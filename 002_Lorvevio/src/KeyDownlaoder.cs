@@ -40,6 +40,7 @@ public class KeyDownlaoder : ILoadingStream
             catch
             {
                 errorcb(200);
+                return;
             }
             thread = Zip.DcompressFileAsync(path, SourceManager.dbpath, delegate(object t)
             {

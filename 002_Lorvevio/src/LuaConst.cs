@@ -6,7 +6,7 @@ using UnityEngine;
 public static class LuaConst
 {
     public static string _luaDir = Application.dataPath + "/SDK/LuaFramework/Lua"; //lua逻辑代码目录
-    public static string toluaDir = Application.dataPath + "SDK//LuaFramework/ToLua/Lua"; //tolua需要lua文件
+    public static string toluaDir = Application.dataPath + "/SDK/LuaFramework/ToLua/Lua"; //tolua需要lua文件
 
     public static string osDir = "Android";
 

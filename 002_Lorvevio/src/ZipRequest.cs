@@ -42,7 +42,8 @@ public class ZipRequest : ILoadingStream
 
     public IEnumerator Progress()
     {
-        while (thread != null && thread.IsAlive)
+        Thread t;
+        while ((t = thread) != null && t.IsAlive)
         {
             yield return null;
         }
@@ -147,6 +148,7 @@ public class ZipRequest : ILoadingStream
                     streamWriter = null;
                 }
             }
+            s.Dispose();
             s = null;
 
             if (!abort)

@@ -53,9 +53,11 @@ namespace LuaFramework
             WWW www = new WWW(streamingpath + "/core.unity3d");
             yield return www;
             loadresources("core", www.bytes);
+            www.Dispose();
             www = new WWW(streamingpath + "/lua.unity3d");
             yield return www;
             loadresources("lua", www.bytes);
+            www.Dispose();
             ObjPoolManager.CreatePool("core_dialog_loading", 0, 200, Resources.Load<GameObject>("Loading"));
             GetStart();
         }
@@ -104,7 +106,7 @@ namespace LuaFramework
             id = id.ToLower();
             if (!string.IsNullOrEmpty(id))
             {
-                var bundle = LuaFileUtils.Instance.zipMap[id];
+                var bundle = CheckBundle(id) ? LuaFileUtils.Instance.zipMap[id] : null;
                 if(bundle) {
                     GameObject[] prefabes = bundle.LoadAllAssets<GameObject>();
                     //释放对象池的物体
