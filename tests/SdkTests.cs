@@ -11,7 +11,7 @@ using SdkResources = branerix.ResourceManager;
 
 namespace Tests
 {
-    /// <summary>The SDK side (001_branerix): jobs S1 to S6, then the rules they rest on.</summary>
+    /// <summary>The SDK side (branerix): jobs S1 to S6, then the rules they rest on.</summary>
     public class SdkTests
     {
         /// <summary>Records what the SDK tells its bundle, video and tracking handlers.</summary>
