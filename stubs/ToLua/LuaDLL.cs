@@ -6,7 +6,7 @@ using System.Text;
 
 namespace LuaInterface
 {
-    // Only named by the LuaHook delegate of Statutes.cs; hooks are not used.
+    // Only named by the LuaHook delegate of LuaDefines.cs; hooks are not used.
     public struct Lua_Debug
     {
     }
