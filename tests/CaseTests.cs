@@ -34,7 +34,6 @@ namespace Tests
             File.WriteAllBytes(path, data);
         }
 
-        // A6
         [Fact]
         public void PipelineLoadsKeysAndBundleThenEntersSingle()
         {
@@ -138,7 +137,6 @@ namespace Tests
             }
         }
 
-        // A7
         [Fact]
         public void SourcesDownloadTexturesAndKeys()
         {
@@ -187,7 +185,6 @@ namespace Tests
             }
         }
 
-        // A8
         [Fact]
         public void DataBaseSwitchesLooksUpAndRemovesCases()
         {
@@ -245,7 +242,6 @@ namespace Tests
             Assert.Equal(2, data.GetGroupCount("g"));
         }
 
-        // A9
         [Fact]
         public void UnzipNamesTheBundleAndDeletesTheZip()
         {
@@ -288,7 +284,6 @@ namespace Tests
             Assert.False(File.Exists(zip));
         }
 
-        // A10
         [Fact]
         public void ResourceManagerLoadsBundlesIntoPools()
         {

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The Lua bindings (job A15) driven by chunks in the program's own Lua state, then their error paths and DelegateFactory.</summary>
+    /// <summary>The Lua bindings driven by chunks in the program's own Lua state, then their error paths and DelegateFactory.</summary>
     public class LuaBindingTests
     {
         public class Activity
@@ -71,7 +71,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A15_WrappedMembersWorkFromLua()
+        public void WrappedMembersWorkFromLua()
         {
             Harness.App();
             var host = Host.currentActivity = new Activity();

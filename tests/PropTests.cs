@@ -10,7 +10,7 @@ using V = CPropBase.ValType;
 
 namespace Tests
 {
-    /// <summary>Props, the model and the input listeners (jobs A11 to A13), then the rules they rest on.</summary>
+    /// <summary>Props, the model and the input listeners, then the rules they rest on.</summary>
     public class PropTests
     {
         class Prop : CPropBase { }
@@ -49,7 +49,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A11_PropFromPoolTakesLuaValuesMessagesAndGoesBack()
+        public void PropFromPoolTakesLuaValuesMessagesAndGoesBack()
         {
             Harness.App();
             var icon = PanelPool("proptest_panel", true);
@@ -148,7 +148,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A12_ModelZoomsGoesToItsSceneBoxesAndPausesItsVideo()
+        public void ModelZoomsGoesToItsSceneBoxesAndPausesItsVideo()
         {
             Harness.App();
             branerix.VideoPlayer video;
@@ -261,7 +261,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A13_PointerEventsAndShakesReachCSharpAndLua()
+        public void PointerEventsAndShakesReachCSharpAndLua()
         {
             Harness.App();
             var go = new GameObject("proptest-button");

@@ -11,7 +11,7 @@ using SdkResources = branerix.ResourceManager;
 
 namespace Tests
 {
-    /// <summary>The SDK side (branerix): jobs S1 to S6, then the rules they rest on.</summary>
+    /// <summary>The SDK side (branerix): the auth result, key and bundle downloads, video, target tracking and movement, then the rules they rest on.</summary>
     public class SdkTests
     {
         /// <summary>Records what the SDK tells its bundle, video and tracking handlers.</summary>
@@ -105,7 +105,7 @@ namespace Tests
         static bool Shows(VideoPlayer vp) { return vp.GetComponent<Renderer>().enabled; }
 
         [Fact]
-        public void S1_AuthResultGivesTheStoredUrlsOrAsksTheSignIn()
+        public void AuthResultGivesTheStoredUrlsOrAsksTheSignIn()
         {
             Harness.App();
             // No answer stored yet (as before any sign-in).
@@ -126,7 +126,7 @@ namespace Tests
         }
 
         [Fact]
-        public void S2_DownloadKeyPostsTheRequestAndUnpacksTheDb()
+        public void DownloadKeyPostsTheRequestAndUnpacksTheDb()
         {
             Harness.App();
             var rm = SdkResources.Instance();
@@ -156,7 +156,7 @@ namespace Tests
         }
 
         [Fact]
-        public void S2_DownloadKeyUsesAnExistingDbAndFailsWithoutUrlOrOnServerError()
+        public void DownloadKeyUsesAnExistingDbAndFailsWithoutUrlOrOnServerError()
         {
             Harness.App();
             var rm = SdkResources.Instance();
@@ -189,7 +189,7 @@ namespace Tests
         }
 
         [Fact]
-        public void S3_BundlesDownloadUnpackAndReachTheHandler()
+        public void BundlesDownloadUnpackAndReachTheHandler()
         {
             Harness.App();
             var rm = SdkResources.Instance();
@@ -231,7 +231,7 @@ namespace Tests
         }
 
         [Fact]
-        public void S4_VideoOnATargetPlaysALocalClip()
+        public void VideoOnATargetPlaysALocalClip()
         {
             Harness.App();
             string clip = Path.Combine(Application.streamingAssetsPath, "sdk-test.mp4"), big = clip + ".big.mp4";
@@ -285,7 +285,7 @@ namespace Tests
         }
 
         [Fact]
-        public void S4_ReenabledPlayerReopensAndASecondPlayerIsRefused()
+        public void ReenabledPlayerReopensAndASecondPlayerIsRefused()
         {
             Harness.App();
             string clip = Path.Combine(Harness.Data, "sdk-test.mp4");
@@ -330,7 +330,7 @@ namespace Tests
         }
 
         [Fact]
-        public void S4_WebClipIsDownloadedOnceIntoTheMd5Cache()
+        public void WebClipIsDownloadedOnceIntoTheMd5Cache()
         {
             Harness.App();
             using (var srv = new LocalServer())
@@ -378,7 +378,7 @@ namespace Tests
         }
 
         [Fact]
-        public void S4_VideoTypePlatformPathAndFactory()
+        public void VideoTypePlatformPathAndFactory()
         {
             Harness.App();
             var bp = VideoPlayerFactory.create(null);
@@ -402,7 +402,7 @@ namespace Tests
         }
 
         [Fact]
-        public void S5_TargetTracksAKeyFromFoundToLost()
+        public void TargetTracksAKeyFromFoundToLost()
         {
             Harness.App();
             var engine = HiAREngine.instance;
@@ -471,7 +471,7 @@ namespace Tests
         }
 
         [Fact]
-        public void S5_TargetContentAndPixelRatio()
+        public void TargetContentAndPixelRatio()
         {
             Harness.App();
             var target = MakeTarget<ImageTarget>("sdk-static");
@@ -528,7 +528,7 @@ namespace Tests
         }
 
         [Fact]
-        public void S6_MovementsFollowThePointOfView()
+        public void MovementsFollowThePointOfView()
         {
             Harness.App();
             var cam = HiAREngine.instance.transform;
