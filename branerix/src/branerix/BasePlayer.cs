@@ -10,7 +10,7 @@ namespace branerix
 public abstract class BasePlayer  {
 	protected Texture2D m_movieTexture;
 	protected bool m_loop;
-	protected VideoPlayer m_gameObject;
+	protected VideoPlayer m_videoPlayer;
 
 	public Texture2D MovieTexture {
 		get {
@@ -34,7 +34,7 @@ public abstract class BasePlayer  {
 		} 
 	}
 	public BasePlayer(VideoPlayer vp) {
-		m_gameObject = vp;
+		m_videoPlayer = vp;
 	}
 
 	public virtual void LateUpdate() {

@@ -204,9 +204,9 @@ public class Target : MonoBehaviour, ITarget {
 
 				transformationMatrix = MathFunctions.LHMatrixFromRHMatrix (rm);
 				var scalem = Matrix4x4.Scale (Vector3.one * UnityPixelRatio);
-				var _matrix_x = Quaternion.AngleAxis (270, Vector3.right);
-				var _matrix_z = Quaternion.AngleAxis (270, Vector3.forward);
-				var _quaternion = _matrix_z * _matrix_x;
+				var _rotation_x = Quaternion.AngleAxis (270, Vector3.right);
+				var _rotation_z = Quaternion.AngleAxis (270, Vector3.forward);
+				var _quaternion = _rotation_z * _rotation_x;
 
 				Matrix4x4 rotationMatrix = Matrix4x4.TRS(
 					Vector3.zero, _quaternion, Vector3.one);

@@ -43,17 +43,17 @@ public class VideoControl {
 	/// <param name="player">Player.</param>
 	public bool AddVideoPlayer (VideoPlayer player) {
 		lock (videoplayerList){
-			bool flag = true;
+			bool isNewPlayer = true;
 			if (!videoplayerList.Contains (player)) {
 				// New players go to the front, so index 0 is the most recently added one.
 				videoplayerList.Insert (0, player);
 				// Returns false when a player removed last time is added back, so callers can tell
 				// it apart from a new player; a player already in the list returns true.
 				if (lastPlayer != null && lastPlayer == player) {
-					flag = false;
+					isNewPlayer = false;
 				}
 			}
-			return flag;
+			return isNewPlayer;
 		}
 	}
 

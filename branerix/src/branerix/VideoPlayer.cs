@@ -414,7 +414,7 @@ namespace branerix
             needUpdateVideoTexture = false;
             GetComponent<UnityEngine.Renderer>().enabled = false;
             needOpenVideo = false;
-            int openResult = bvp.Open(m_videoPath, delegate(UnityEngine.Texture2D texture)
+            bvp.Open(m_videoPath, delegate(UnityEngine.Texture2D texture)
             {
                 // The callback may fire after the component was disabled; the back end is then
                 // only paused and the renderer stays hidden.

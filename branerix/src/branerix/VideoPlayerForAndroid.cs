@@ -200,8 +200,7 @@ namespace branerix
 		override void CopyVideoFileToPlatform (string path)
 		{
 			string savePath = path;
-			int testTyep = GetVideoType (path);
-			if (testTyep == 0) {
+			if (GetVideoType (path) == 0) {
 				savePath = Path.Combine (UnityEngine.Application.temporaryCachePath, savePath);
 			}
 			

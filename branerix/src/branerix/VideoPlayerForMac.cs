@@ -155,7 +155,7 @@ namespace branerix
 
             // Fills the texture with the first frame right away.
             UpdateTexture(texture);
-            m_gameObject.PlayMaterial.SetFloat("_FlipX", 1);
+            m_videoPlayer.PlayMaterial.SetFloat("_FlipX", 1);
            
         }
 
@@ -228,9 +228,9 @@ namespace branerix
                 ready(this.texture);
 
                 // Hides the renderer for a quarter second while the reused texture is shown again.
-                m_gameObject.GetComponent<Renderer>().enabled = false;
-                m_gameObject.StartCoroutine(waitFor(0.25f, () =>{
-                    m_gameObject.GetComponent<Renderer>().enabled = true;
+                m_videoPlayer.GetComponent<Renderer>().enabled = false;
+                m_videoPlayer.StartCoroutine(waitFor(0.25f, () =>{
+                    m_videoPlayer.GetComponent<Renderer>().enabled = true;
                 }));
             }
 

@@ -22,8 +22,7 @@ namespace branerix
             player = ZalraVikVpManager.Instance.CreateSingleDSVideoPlayer();
             m_videoPlayerId = ZalraVikVpManager.Instance.CreateVideoPlayerID();
 
-            DelegateOnPrepared onPrepared = new DelegateOnPrepared(OnPrepared);
-            player.SetPreparedNotifyCallBack(onPrepared);
+            player.SetPreparedNotifyCallBack(new DelegateOnPrepared(OnPrepared));
         }
 
         ~VideoPlayerForWindows()
@@ -84,9 +83,7 @@ namespace branerix
             player.CurrentID = m_videoPlayerId;
             m_path = resource;
 
-            string fileResource = resource;
-
-            player.Open(fileResource);
+            player.Open(resource);
             player.Loop(m_loop);
 
             player.GetDimension(out m_videoWidth, out m_videoHeight);
@@ -114,8 +111,8 @@ namespace branerix
 
             prepareTexture.Invoke(m_movieTexture);
             // A scale of (-1,-1) with offset (1,1) flips both axes to match the frame data order.
-            m_gameObject.PlayMaterial.SetTextureScale("_MainTex", new Vector2(-1.0f, -1.0f));
-            m_gameObject.PlayMaterial.SetTextureOffset("_MainTex", new Vector2(1.0f, 1.0f));
+            m_videoPlayer.PlayMaterial.SetTextureScale("_MainTex", new Vector2(-1.0f, -1.0f));
+            m_videoPlayer.PlayMaterial.SetTextureOffset("_MainTex", new Vector2(1.0f, 1.0f));
             return 0;
         }
 

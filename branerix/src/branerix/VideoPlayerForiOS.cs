@@ -137,7 +137,7 @@ namespace branerix
             callback = null;
             this.UpdateTexture(texture);
 
-            m_gameObject.PlayMaterial.SetFloat("_FlipX", 1.0f);
+            m_videoPlayer.PlayMaterial.SetFloat("_FlipX", 1.0f);
         }
 
         private IEnumerator waitFor(float sec, Action action)
@@ -205,8 +205,8 @@ namespace branerix
                 ready(texture);
                 // Reusing the texture hides the renderer for 0.25 seconds so the old frame does
                 // not flash.
-                m_gameObject.GetComponent<Renderer>().enabled = false;
-                m_gameObject.StartCoroutine(waitFor(0.25f, () => { m_gameObject.GetComponent<Renderer>().enabled = true; }));
+                m_videoPlayer.GetComponent<Renderer>().enabled = false;
+                m_videoPlayer.StartCoroutine(waitFor(0.25f, () => { m_videoPlayer.GetComponent<Renderer>().enabled = true; }));
             }
             return 1;
         }
