@@ -298,7 +298,7 @@ public static class DelegateFactory
         public void Call(LuaTable param0, RecoResult param1, UnityEngine.GameObject param2)
         {
             func.BeginPCall();
-            func.Push((LuaTable)param0);
+            func.Push(param0);
             func.PushObject(param1);
             func.Push(param2);
             func.PCall();

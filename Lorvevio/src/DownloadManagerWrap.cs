@@ -73,20 +73,20 @@ public class DownloadManagerWrap
 				arg5 = DelegateFactory.CreateDelegate(typeof(System.Action<System.Object>), func) as System.Action<System.Object>;
 			}
 
-			System.Action<System.Object> arg7 = null;
-			LuaTypes funcType8 = LuaDLL.lua_type(L, 7);
+			System.Action<System.Object> arg6 = null;
+			LuaTypes funcType7 = LuaDLL.lua_type(L, 7);
 
-			if (funcType8 != LuaTypes.LUA_TFUNCTION)
+			if (funcType7 != LuaTypes.LUA_TFUNCTION)
 			{
-				arg7 = (System.Action<System.Object>)ToLua.CheckObject(L, 7, typeof(System.Action<System.Object>));
+				arg6 = (System.Action<System.Object>)ToLua.CheckObject(L, 7, typeof(System.Action<System.Object>));
 			}			
 			else
 			{ 
 				LuaFunction func = ToLua.ToLuaFunction(L, 7);
-				arg7 = DelegateFactory.CreateDelegate(typeof(System.Action<System.Object>), func) as System.Action<System.Object>;
+				arg6 = DelegateFactory.CreateDelegate(typeof(System.Action<System.Object>), func) as System.Action<System.Object>;
 			}
 
-			NetRequire o = DownloadManager.Require(arg0, arg1, arg2, arg3, arg4, arg5, arg7);
+			NetRequire o = DownloadManager.Require(arg0, arg1, arg2, arg3, arg4, arg5, arg6);
 			ToLua.PushObject(L, o);
 			return 1;
 		}

@@ -198,8 +198,7 @@ public class LuaImageTargetWrap
 			obj = ToLua.ToObject(L, 1);
 			LuaImageTarget luaImageTarget = (LuaImageTarget)obj;
 			UnityEngine.Transform transform = luaImageTarget.tran;
-			// The cast selects the UnityEngine.Object overload of Push.
-			ToLua.Push(L, (UnityEngine.Object)transform);
+			ToLua.Push(L, transform);
 			result = 1;
 		}
 		catch (Exception e)
@@ -219,7 +218,7 @@ public class LuaImageTargetWrap
 			obj = ToLua.ToObject(L, 1);
 			LuaImageTarget luaImageTarget = (LuaImageTarget)obj;
 			UnityEngine.Renderer renderer = luaImageTarget.ren;
-			ToLua.Push(L, (UnityEngine.Object)renderer);
+			ToLua.Push(L, renderer);
 			result = 1;
 		}
 		catch (Exception e)

@@ -45,10 +45,10 @@ public class ViewWrap
 			LuaInterface.ToLua.CheckArgsCount(L, 2);
 			// Operands are cast to UnityEngine.Object so the comparison uses Unity's overloaded
 			// ==, which also treats a destroyed object as equal to nil.
-			UnityEngine.Object @object = (UnityEngine.Object)LuaInterface.ToLua.ToObject(L, 1);
-			UnityEngine.Object object2 = (UnityEngine.Object)LuaInterface.ToLua.ToObject(L, 2);
-			bool b = @object == object2;
-			LuaInterface.LuaDLL.lua_pushboolean(L, b);
+			UnityEngine.Object arg0 = (UnityEngine.Object)LuaInterface.ToLua.ToObject(L, 1);
+			UnityEngine.Object arg1 = (UnityEngine.Object)LuaInterface.ToLua.ToObject(L, 2);
+			bool o = arg0 == arg1;
+			LuaInterface.LuaDLL.lua_pushboolean(L, o);
 			result = 1;
 		}
 		catch (System.Exception e)

@@ -19,9 +19,7 @@ public class branerix_ImageTargetWrap
 		L.RegFunction("__eq", op_Equality);
 		L.RegFunction("__tostring", Lua_ToString);
 		L.RegVar("nftDataGroupIndex", get_nftDataGroupIndex, set_nftDataGroupIndex);
-		// This pushes a fixed 0 to Lua. It is not read from the C# member at run time, so the two
-		// must be kept equal by hand.
-		L.RegConstant("DefaultNFTDataIndex", 0);
+		L.RegConstant("DefaultNFTDataIndex", branerix.ImageTarget.DefaultNFTDataIndex);
 		L.RegVar("imageName", get_imageName, set_imageName);
 		L.RegVar("imgWidth", get_imgWidth, set_imgWidth);
 		L.RegVar("imgHeight", get_imgHeight, set_imgHeight);
@@ -159,7 +157,7 @@ public class branerix_ImageTargetWrap
 			// The operands are cast to UnityEngine.Object so that Unity's overloaded == is used.
 			// That operator treats a destroyed object as equal to null, which plain reference
 			// equality would not.
-			bool o = (bool)(obj1 == obj2);
+			bool o = obj1 == obj2;
 			LuaDLL.lua_pushboolean(L, o);
 			// This returns one boolean result to Lua.
 			return 1;
