@@ -14,7 +14,7 @@ public class CUnityRoot : CUnityBase {
     // Use this for initialization
     void Start() {
         // Runs before AppFacade.StartUp so that the ToLua flag is set before any Lua work begins.
-        LuaDLL.tolua_setflag(1, false);
+        LuaDLL.tolua_setflag(ToLuaFlags.INDEX_ERROR, false);
         instance = this;
         AppFacade.Instance.StartUp();
         StartCoroutine(GarbageCollect());

@@ -95,8 +95,7 @@ public class CasePipeline
         Action<object> success = (o) =>
         {
             thread = null;
-            LuaTable si=LuaUtil.require("Core.Script.Recognition.SingleInterface");
-            si["baseKey"] = data1.GetMainKey();
+            LuaUtil.require("Core.Script.Recognition.SingleInterface")["baseKey"] = data1.GetMainKey();
             RecoController.instance.SwitchInterface("single", null, null);
             LoadingProgress.CallLuaFunction("ShowDlg", LoadingProgress, false);
             
@@ -108,7 +107,7 @@ public class CasePipeline
             // and returns to base.
             if (o != null && o.ToString() != "0")
             {
-                Debugger.Log("errorcode: " + ((int)100500));
+                Debugger.Log("errorcode: " + 100500);
                 Util.Toast("下载失败，点击重试");
                 Util.JumpBack();
             }

@@ -91,14 +91,14 @@ public class SourceManager
             thread.GetProgress= (o) =>
             {
                 // The progress callback must not be null once progress events arrive.
-                progress((float)o);
+                progress(o);
             };
             return thread;
         }
         else
         {
             // 100500 is the same code the no-network api uses.
-            errorcb((int)100500);
+            errorcb(100500);
             return null;
         }
     }
@@ -153,7 +153,7 @@ public class SourceManager
         }
         else
         {
-            errorcb((int)100500);
+            errorcb(100500);
             return null;
         }
     }

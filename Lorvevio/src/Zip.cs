@@ -5,7 +5,6 @@ public class Zip
 {
     public static ZipRequest DcompressFileAsync(string inFile, string outFile, System.Action<object> cb, System.Action<object> errorcb)
     {
-        ZipRequest req = new ZipRequest(inFile, outFile, cb, errorcb);
-        return req;
+        return new ZipRequest(inFile, outFile, cb, errorcb);
     }
 }

@@ -27,7 +27,7 @@ namespace LuaFramework
             m_Pools[poolName] = new Pool { prefab = prefab, maxSize = maxSize };
             for (int i = 0; i < initSize; i++)
             {
-                Release(poolName, (GameObject)Instantiate(prefab));
+                Release(poolName, Instantiate(prefab));
             }
         }
 
@@ -43,7 +43,7 @@ namespace LuaFramework
             {
                 go = pool.free.Pop();
             }
-            if (go == null) go = (GameObject)Instantiate(pool.prefab);
+            if (go == null) go = Instantiate(pool.prefab);
             go.SetActive(true);
             return go;
         }

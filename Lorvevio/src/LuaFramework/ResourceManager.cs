@@ -94,8 +94,7 @@ namespace LuaFramework
                     if (cb != null) cb(bundle);
                 }
             };
-            var go = new Lorvevio.AssetBundleLoader(id, zipname, _cb,errorcb);
-            return go;
+            return new Lorvevio.AssetBundleLoader(id, zipname, _cb,errorcb);
         }
         /// <summary>
         /// Pools are removed with the same key form as loadresources, and before the bundle
