@@ -58,7 +58,7 @@ public class BundleLoader : ILoadingStream
         else
         {
             //download zip
-            System.Action<object> Dafuncb = (object o) =>
+            System.Action<object> downloadedcb = (object o) =>
             {
                 if (loading != null)
                     loading(1.0f);
@@ -71,7 +71,7 @@ public class BundleLoader : ILoadingStream
             }
             else
             {
-                thread = Downlaod(arcaseid, url, handler, Dafuncb, errorcb);
+                thread = Downlaod(arcaseid, url, handler, downloadedcb, errorcb);
                 ((NetRequire)thread).GetProgress = loading;
             }            
         }

@@ -30,42 +30,42 @@ public abstract class CPropBase
         switch (type)
         {
             case ValType.localPosition:
-                Vector3 val = new Vector3();
-                val.x = System.Convert.ToSingle(luaTable[1]);
-                val.y = System.Convert.ToSingle(luaTable[2]);
-                val.z = System.Convert.ToSingle(luaTable[3]);
-                (obj as Transform).localPosition = val;
+                Vector3 localPosition = new Vector3();
+                localPosition.x = System.Convert.ToSingle(luaTable[1]);
+                localPosition.y = System.Convert.ToSingle(luaTable[2]);
+                localPosition.z = System.Convert.ToSingle(luaTable[3]);
+                (obj as Transform).localPosition = localPosition;
                 break;
             case ValType.localScale:
-                Vector3 val1 = new Vector3();
-                val1.x = System.Convert.ToSingle(luaTable[1]);
-                val1.y = System.Convert.ToSingle(luaTable[2]);
-                val1.z = System.Convert.ToSingle(luaTable[3]);
-                (obj as Transform).localScale = val1;
+                Vector3 localScale = new Vector3();
+                localScale.x = System.Convert.ToSingle(luaTable[1]);
+                localScale.y = System.Convert.ToSingle(luaTable[2]);
+                localScale.z = System.Convert.ToSingle(luaTable[3]);
+                (obj as Transform).localScale = localScale;
                 break;
             case ValType.rotation:
-                Vector3 val2 = new Vector3();
-                val2.x = System.Convert.ToSingle(luaTable[1]);
-                val2.y = System.Convert.ToSingle(luaTable[2]);
-                val2.z = System.Convert.ToSingle(luaTable[3]);
-                (obj as Transform).localRotation = Quaternion.Euler(val2);
+                Vector3 localEuler = new Vector3();
+                localEuler.x = System.Convert.ToSingle(luaTable[1]);
+                localEuler.y = System.Convert.ToSingle(luaTable[2]);
+                localEuler.z = System.Convert.ToSingle(luaTable[3]);
+                (obj as Transform).localRotation = Quaternion.Euler(localEuler);
                 break;
             case ValType.color:
-                Vector4 val3 = new Vector4();
-                val3.x = System.Convert.ToSingle(luaTable[1]);
-                val3.y = System.Convert.ToSingle(luaTable[2]);
-                val3.z = System.Convert.ToSingle(luaTable[3]);
-                val3.w = System.Convert.ToSingle(luaTable[4]);
-                ((obj as Transform).GetComponent<MaskableGraphic>()).color = val3;
+                Vector4 color = new Vector4();
+                color.x = System.Convert.ToSingle(luaTable[1]);
+                color.y = System.Convert.ToSingle(luaTable[2]);
+                color.z = System.Convert.ToSingle(luaTable[3]);
+                color.w = System.Convert.ToSingle(luaTable[4]);
+                ((obj as Transform).GetComponent<MaskableGraphic>()).color = color;
                 break;
             case ValType.texture:
                 break;
             case ValType.sizeDelta:
-                Vector3 val5 = new Vector3();
-                val5.x = System.Convert.ToSingle(luaTable[1]);
-                val5.y = System.Convert.ToSingle(luaTable[2]);
-                val5.z = System.Convert.ToSingle(luaTable[3]);
-                (obj as RectTransform).sizeDelta = val5;
+                Vector3 sizeDelta = new Vector3();
+                sizeDelta.x = System.Convert.ToSingle(luaTable[1]);
+                sizeDelta.y = System.Convert.ToSingle(luaTable[2]);
+                sizeDelta.z = System.Convert.ToSingle(luaTable[3]);
+                (obj as RectTransform).sizeDelta = sizeDelta;
                 break;
             case ValType.text:
                 (obj as Transform).GetComponent<Text>().text = (string)luaTable[1];
@@ -77,18 +77,18 @@ public abstract class CPropBase
                 (obj as Transform).GetComponent<Slider>().value = System.Convert.ToSingle(luaTable[1]);
                 break;
             case ValType.worldRotation:
-                Vector3 val6 = new Vector3();
-                val6.x = System.Convert.ToSingle(luaTable[1]);
-                val6.y = System.Convert.ToSingle(luaTable[2]);
-                val6.z = System.Convert.ToSingle(luaTable[3]);
-                (obj as Transform).rotation = Quaternion.Euler(val6);
+                Vector3 worldEuler = new Vector3();
+                worldEuler.x = System.Convert.ToSingle(luaTable[1]);
+                worldEuler.y = System.Convert.ToSingle(luaTable[2]);
+                worldEuler.z = System.Convert.ToSingle(luaTable[3]);
+                (obj as Transform).rotation = Quaternion.Euler(worldEuler);
                 break;
             case ValType.position:
-                Vector3 val7 = new Vector3();
-                val7.x = System.Convert.ToSingle(luaTable[1]);
-                val7.y = System.Convert.ToSingle(luaTable[2]);
-                val7.z = System.Convert.ToSingle(luaTable[3]);
-                (obj as Transform).position = val7;
+                Vector3 position = new Vector3();
+                position.x = System.Convert.ToSingle(luaTable[1]);
+                position.y = System.Convert.ToSingle(luaTable[2]);
+                position.z = System.Convert.ToSingle(luaTable[3]);
+                (obj as Transform).position = position;
                 break;
             default:
                 break;

@@ -176,9 +176,9 @@ public class CUnityModel : CUnityBase
         {
             b.Encapsulate(r.bounds);
         }
-        BoxCollider second = m_Model.gameObject.AddComponent<BoxCollider>();
-        second.center = b.center - m_Model.position;
-        second.size = b.size;
+        BoxCollider boxCollider = m_Model.gameObject.AddComponent<BoxCollider>();
+        boxCollider.center = b.center - m_Model.position;
+        boxCollider.size = b.size;
 
         m_Model.position = pos;
         m_Model.rotation = rot;

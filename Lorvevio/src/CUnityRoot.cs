@@ -52,7 +52,7 @@ public class CUnityRoot : CUnityBase {
     /// Records that this object stopped recognition on pause, so resume restarts it only in that
     /// case.
     /// </summary>
-    bool flag;
+    bool recoStoppedOnPause;
     void OnApplicationPause(bool paused)
     {
         HiAREngineBehaviour engine = HiAREngine.instance as HiAREngineBehaviour;
@@ -61,15 +61,15 @@ public class CUnityRoot : CUnityBase {
             if (engine.isReco)
             {
                 engine.stopreco();
-                flag = true;
+                recoStoppedOnPause = true;
             }
         }
         else
         {
-            if(flag)
+            if(recoStoppedOnPause)
             {
                 engine.startreco();
-                flag = false;
+                recoStoppedOnPause = false;
             }
         }
     }

@@ -86,16 +86,16 @@ public class CasePipeline
         LuaTable data = (LuaTable)cjson.CallLuaFunction("decode",json)[0];
         DataBase.instance.IsCloud = false;
         DataBase.instance.SwitchCase(Convert.ToInt32(data["id"]));
-        CaseData data1 = DataBase.instance.NowCaseData();
+        CaseData caseData = DataBase.instance.NowCaseData();
         // The main key is the first key in enumeration order, and the bundle is named after its
         // url's file name.
-        string URL = data1.GetUrl(data1.GetMainKey());
-        string userdefine = Util.FileName(URL);
+        string URL = caseData.GetUrl(caseData.GetMainKey());
+        string bundleName = Util.FileName(URL);
 
         Action<object> success = (o) =>
         {
             thread = null;
-            LuaUtil.require("Core.Script.Recognition.SingleInterface")["baseKey"] = data1.GetMainKey();
+            LuaUtil.require("Core.Script.Recognition.SingleInterface")["baseKey"] = caseData.GetMainKey();
             RecoController.instance.SwitchInterface("single", null, null);
             LoadingProgress.CallLuaFunction("ShowDlg", LoadingProgress, false);
             
@@ -122,7 +122,7 @@ public class CasePipeline
         {
             LoadingProgress.CallLuaFunction("UnZip");
         };
-        thread = new BundleLoader(userdefine, URL, false, this, success, failure, Progress,UnZip);
+        thread = new BundleLoader(bundleName, URL, false, this, success, failure, Progress,UnZip);
     }
 
     IEnumerator start()

@@ -83,7 +83,7 @@ public class SourceManager
         {
             // After the download, the method runs again, so cb fires from the local-file branch
             // with the guid.
-            Action<object> cb2 = (Object) =>
+            Action<object> cb2 = (o) =>
             {
                 GetTexture(guid, url, form, handler, cb, errorcb, progress);
             };
@@ -159,9 +159,9 @@ public class SourceManager
     }
     public static KeyDownlaoder InitARCase(LuaTable data, Action<object> cb, Action<object> errorcb)
     {
-        // Every target is registered as soon as its .db exists; flag stays true only if all are
-        // present.
-        bool flag = true;
+        // Every target is registered as soon as its .db exists; allKeysLocal stays true only if all
+        // are present.
+        bool allKeysLocal = true;
         LuaTable instance = data["instance"] as LuaTable;
         LuaDictTable Dict = instance.ToDictTable();
         foreach (DictionaryEntry item in Dict)
@@ -177,21 +177,21 @@ public class SourceManager
             }
             else
             {
-                flag = false;
+                allKeysLocal = false;
             }
         }
-        if (flag)
+        if (allKeysLocal)
         {
             if (cb!=null) cb(null);
             return null;
         }
         // After the key download, every target is checked and registered again; if any .db is
         // still missing, errorcb gets 500.
-        Action<object> success = (Object) =>
+        Action<object> success = (o) =>
         {
             try
             {
-                bool innerflag = true;
+                bool innerAllKeysLocal = true;
                 LuaTable innerinstance = data["instance"] as LuaTable;
                 LuaDictTable innerDict = innerinstance.ToDictTable();
                 foreach (DictionaryEntry item in innerDict)
@@ -207,10 +207,10 @@ public class SourceManager
                     }
                     else
                     {
-                        innerflag = false;
+                        innerAllKeysLocal = false;
                     }
                 }
-                if (innerflag)
+                if (innerAllKeysLocal)
                 {
                     if (cb != null) cb(null);
                 }

@@ -15,7 +15,7 @@ public class ZipRequest : ILoadingStream
 
     Thread thread;
     volatile bool abort;
-    volatile int exm;
+    volatile int errorCode;
 
     public ZipRequest(string inFile, string outFile, System.Action<object> cb, System.Action<object> errorcb)
     {
@@ -52,7 +52,7 @@ public class ZipRequest : ILoadingStream
             if (!abort)
                 cb(null);
             else
-                errorcb(exm);
+                errorcb(errorCode);
             abort = false;
             thread = null;
         }
@@ -170,14 +170,14 @@ public class ZipRequest : ILoadingStream
         }
         catch (IOException)
         {
-            exm = 200;
+            errorCode = 200;
             abort = true;
 
             throw;
         }
         catch(ThreadAbortException)
         {
-            exm = 0;
+            errorCode = 0;
             abort = true;
 
             throw;
@@ -185,7 +185,7 @@ public class ZipRequest : ILoadingStream
         catch (ZipException)
         {
             File.Delete(inFile);
-            exm = 201;
+            errorCode = 201;
             abort = true;
 
             throw;
@@ -193,7 +193,7 @@ public class ZipRequest : ILoadingStream
         catch (Exception)
         {
             File.Delete(inFile);
-            exm = 1000;
+            errorCode = 1000;
             abort = true;
             throw;
         }

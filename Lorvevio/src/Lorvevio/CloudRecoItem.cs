@@ -118,9 +118,9 @@ namespace Lorvevio
                     RawData.CallLuaFunction("SetDetailData", id, (www as WWW).text);
                     // The stored case is the merged JSON that Lua returns after the detail data is
                     // added, not the raw response.
-                    string windirty = (string) RawData.CallLuaFunction("GetJsonData", id)[0];
+                    string mergedJson = (string) RawData.CallLuaFunction("GetJsonData", id)[0];
 
-                    DataBase.instance.AddCase(id, windirty);
+                    DataBase.instance.AddCase(id, mergedJson);
                     GetKeys(id, cb, o => thread = null);
                 }
                 else

@@ -66,14 +66,14 @@ namespace LuaFramework
         /// Pool keys are the lowercased package id, an underscore and the prefab name. For example,
         /// "core" and "Dialog" give "core_dialog".
         /// </summary>
-        void loadresources(string nowrequire, byte[] memory) {
+        void loadresources(string packageId, byte[] memory) {
             AssetBundle bundle = AssetBundle.LoadFromMemory(memory);
             GameObject[] prefabes = bundle.LoadAllAssets<GameObject>();
             for (var i = 0; i < prefabes.Length; i++)
             {
-                ObjPoolManager.CreatePool((nowrequire + "_" + prefabes[i].name).ToLower(), 0, 200, prefabes[i]);
+                ObjPoolManager.CreatePool((packageId + "_" + prefabes[i].name).ToLower(), 0, 200, prefabes[i]);
             }
-            LuaFileUtils.Instance.AddSearchBundle(nowrequire, bundle);
+            LuaFileUtils.Instance.AddSearchBundle(packageId, bundle);
         }
 
         public ILoadingStream LoadBundle(string id, string zipname, Action<object> cb,Action<object> errorcb) {
